@@ -25,6 +25,7 @@ public class Encryption64
         }
         catch (Exception)
         {
+            // Text this class did not make, such as a tampered vid, decrypts to nothing.
             return string.Empty;
         }
     }
