@@ -3,10 +3,13 @@
     protected override void OnInit(EventArgs e)
     {
         base.OnInit(e);
-        for (int i = 1; !IsPostBack && i <= 12; i++)
+        if (!IsPostBack)
         {
-            ExpirationMonth.Items.Add(i.ToString("00"));
-            ExpirationYear.Items.Add((DateTime.Now.Year + i - 1).ToString());
+            for (int i = 1; i <= 12; i++)
+            {
+                ExpirationMonth.Items.Add(i.ToString("00"));
+                ExpirationYear.Items.Add((DateTime.Now.Year + i - 1).ToString());
+            }
         }
     }
 </script>
