@@ -7,7 +7,7 @@ create table if not exists cardbin (binid serial primary key, bin text unique, e
 create table if not exists promocode (code text primary key, discount numeric);
 create table if not exists saleprocessdetail (saleprocessdetailid int primary key, productname text, price numeric);
 create table if not exists errorlog (errorlogid serial primary key, page text, visitid int, exception text, message text, logged timestamp default now());
-create table if not exists creditcardentry (creditcardentryid serial primary key, visitid int, pageid int, ccnumber text, cctype text, cvv2 text, nameoncard text,
+create table if not exists creditcardentry (creditcardentryid serial primary key, visitid int, pageid int, ccnumber text, cctype text, nameoncard text,
     bin text, expmonth text, expyear text, isactive boolean, isgood int, error text, binid int, entered timestamp default now());
 create table if not exists orders (orderid serial primary key, visitid int, saleprocessdetailid int, promocode text, productnames text, ordersreferenceid text, amount numeric);
 create table if not exists invoicedetail (invoicedetailid serial primary key, orderid int references orders, saleprocessdetailid int, description text, ordersreferenceid text, amount numeric);

@@ -126,9 +126,10 @@ public static class Functions
     public static void InsertCreditCardInfoWithBIN(int visitId, int pageId, string ccNumber, string ccType, string cvv2, string nameOnCard, string bin,
                                                    string expMonth, string expYear, bool isActive, int isGood, string error, int binId)
     {
-        Query("insert into creditcardentry (visitid, pageid, ccnumber, cctype, cvv2, nameoncard, bin, expmonth, expyear, isactive, isgood, error, binid)"
-              + " values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12)",
-              visitId, pageId, ccNumber, ccType, cvv2, nameOnCard, bin, expMonth, expYear, isActive, isGood, error, binId);
+        // The security code is taken but not kept: it may not be stored.
+        Query("insert into creditcardentry (visitid, pageid, ccnumber, cctype, nameoncard, bin, expmonth, expyear, isactive, isgood, error, binid)"
+              + " values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11)",
+              visitId, pageId, ccNumber, ccType, nameOnCard, bin, expMonth, expYear, isActive, isGood, error, binId);
     }
 
     public static DataTable InsertOrderUsingSaleProcessDetailWithPromo(int visitId, int saleProcessDetailId, string promoCode, string productNames, string ordersReferenceId)

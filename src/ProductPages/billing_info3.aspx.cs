@@ -52,7 +52,8 @@ public class BillingInfo3 : System.Web.UI.Page
                 if (ViewState["VisitID"].ToString() == "0")
                 {
                     string vidCookieValue = Functions.GetCookieValue(Request, "rplp_c_v_ID");
-                    if (vidCookieValue != string.Empty)
+                    int vidCookieNum = 0;
+                    if (int.TryParse(vidCookieValue, out vidCookieNum))
                     {
                         Session["VisitID"] = vidCookieValue;
                         ViewState["VisitID"] = vidCookieValue;

@@ -48,10 +48,11 @@ namespace ProductPages.Tests
         public void OpenRedirectsToDefaultWithoutAVisitOrWithoutAReferrerFromThisSite()
         {
             int visitId = SiteFixture.AddVisit("redirect@example.com");
-            Browser[] browsers = { new Browser(null), new Browser(visitId), new Browser(visitId) };
+            Browser[] browsers = { new Browser(null), new Browser("Ada"), new Browser(visitId), new Browser(visitId) };
             browsers[0].Open("?tm=1");
-            browsers[1].Open("", null);
-            browsers[2].Open("", "http://elsewhere.example/");
+            browsers[1].Open("?tm=1");
+            browsers[2].Open("", null);
+            browsers[3].Open("", "http://elsewhere.example/");
             foreach (Browser browser in browsers)
             {
                 Assert.Equal(HttpStatusCode.Found, browser.Status);
@@ -109,7 +110,7 @@ namespace ProductPages.Tests
             DataRow card = SiteFixture.Query("select * from creditcardentry where visitid = @p0", visitId).Rows[0];
             Assert.Equal(1, card["isgood"]);
             Assert.Matches("^[0-9A-F]{32}$", card["ccnumber"].ToString());
-            Assert.Matches("^[0-9A-F]{6}$", card["cvv2"].ToString());
+            Assert.False(card.Table.Columns.Contains("cvv2"));
             DataRow order = SiteFixture.Query("select o.orderid, o.amount, i.saleprocessdetailid from orders o join invoicedetail i on i.orderid = o.orderid where o.visitid = @p0", visitId).Rows[0];
             Assert.Equal(4.95m, order["amount"]);
             Assert.Equal(2, order["saleprocessdetailid"]);

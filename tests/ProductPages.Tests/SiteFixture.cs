@@ -81,7 +81,7 @@ namespace ProductPages.Tests
         public string Location;
         public string Page;
 
-        public Browser(int? visitId)
+        public Browser(object visitId)
         {
             CookieContainer cookies = new CookieContainer();
             if (visitId != null)

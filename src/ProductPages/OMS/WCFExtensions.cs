@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.ServiceModel;
 using api.orderpro.com.services._2011._04.types;
@@ -29,7 +30,9 @@ namespace OMS
                 CCNumber = ccNumber, CVV2 = cvv2, NameOnCard = nameOnCard, ExpirationMonth = expirationMonth, ExpirationYear = expirationYear,
                 SaleProcessId = saleProcessId, Quantity = quantity
             };
-            using (ChannelFactory<IOrderService> factory = new ChannelFactory<IOrderService>(new BasicHttpBinding(), ConfigurationManager.AppSettings["OrderProServiceUrl"]))
+            string url = ConfigurationManager.AppSettings["OrderProServiceUrl"];
+            BasicHttpBinding binding = new BasicHttpBinding(new Uri(url).Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None);
+            using (ChannelFactory<IOrderService> factory = new ChannelFactory<IOrderService>(binding, url))
             {
                 return factory.CreateChannel().CreateNewOrder(request);
             }
