@@ -57,7 +57,7 @@ public class BillingInfo3 : System.Web.UI.Page
                     {
                         Session["VisitID"] = vidCookieValue;
                         ViewState["VisitID"] = vidCookieValue;
-                        hVisitID.Value = vidCookieValue.ToString();
+                        hVisitID.Value = vidCookieValue;
                     }
                 }
                 if (ViewState["VisitID"].ToString() == "0")
@@ -74,8 +74,7 @@ public class BillingInfo3 : System.Web.UI.Page
 
 
             //preload cardholder name based on visit information              
-            DataTable dtVisitorInfo = new DataTable();
-            dtVisitorInfo = Functions.GetContactByVisit(Convert.ToInt32(ViewState["VisitID"]));
+            DataTable dtVisitorInfo = Functions.GetContactByVisit(Convert.ToInt32(ViewState["VisitID"]));
             if (dtVisitorInfo.Rows.Count > 0)
             {
                 NameOnCard.Text = dtVisitorInfo.Rows[0]["Fname"].ToString() + " " + dtVisitorInfo.Rows[0]["Lname"].ToString();
@@ -97,15 +96,13 @@ public class BillingInfo3 : System.Web.UI.Page
                             if (Request.QueryString["tm"].ToLower() == "pixel")
                             {
 
-                                string theData = Functions.CallPixel(dtVInfo.Rows[0]["PID"].ToString(), "Billing", dtVInfo.Rows[0]["VersionID"].ToString(), Convert.ToInt32(ViewState["VisitID"]), dtVInfo.Rows[0]["AffID"].ToString());
-                                ltrPixel.Text = theData;
+                                ltrPixel.Text = Functions.CallPixel(dtVInfo.Rows[0]["PID"].ToString(), "Billing", dtVInfo.Rows[0]["VersionID"].ToString(), Convert.ToInt32(ViewState["VisitID"]), dtVInfo.Rows[0]["AffID"].ToString());
                             }
                         }
                         else
                         {
 
-                            string theData = Functions.CallPixel(dtVInfo.Rows[0]["PID"].ToString(), "Billing", dtVInfo.Rows[0]["VersionID"].ToString(), Convert.ToInt32(ViewState["VisitID"]), dtVInfo.Rows[0]["AffID"].ToString());
-                            ltrPixel.Text = theData;
+                            ltrPixel.Text = Functions.CallPixel(dtVInfo.Rows[0]["PID"].ToString(), "Billing", dtVInfo.Rows[0]["VersionID"].ToString(), Convert.ToInt32(ViewState["VisitID"]), dtVInfo.Rows[0]["AffID"].ToString());
                         }
                     }
                 }
@@ -132,8 +129,7 @@ public class BillingInfo3 : System.Web.UI.Page
                                     lbCVV2);
 
 
-        DataTable dtVInfo = new DataTable();
-        dtVInfo = Functions.GetVisitInfo(Convert.ToInt32(ViewState["VisitID"]));
+        DataTable dtVInfo = Functions.GetVisitInfo(Convert.ToInt32(ViewState["VisitID"]));
         if (dtVInfo.Rows.Count == 0)
         {
             iError = Functions.GetErrorMsg("ValidationSessionTimeOut");
@@ -143,7 +139,6 @@ public class BillingInfo3 : System.Web.UI.Page
         try
         {
             int BinID = 0;
-            string BinCardNumber = Strings.Left(CCNumber.Text, 6);
             string CCType = "";
 
             DataTable dtCCType = new DataTable();
@@ -189,11 +184,8 @@ public class BillingInfo3 : System.Web.UI.Page
 
             if (iError.Length == 0)
             {
-                string CCExpDate = ExpirationMonth.SelectedValue + Strings.Right(ExpirationYear.SelectedValue, 2);
                 //get proper price from DB
-                DataTable dtProduct = new DataTable();
-
-                dtProduct = Functions.GetSalePriceWithSaleProcessDetail(int.Parse(saleprocessdetailid.Value), hPromoCode.Value);   //get DB price from domain DB
+                DataTable dtProduct = Functions.GetSalePriceWithSaleProcessDetail(int.Parse(saleprocessdetailid.Value), hPromoCode.Value);   //get DB price from domain DB
                 if ((dtProduct.Rows.Count <= 0))
                 {
                     iError = Functions.GetErrorMsg("ValidationGenaralError");
@@ -273,7 +265,6 @@ public class BillingInfo3 : System.Web.UI.Page
                         }
                         else
                         {
-                            string OrderCustomerId = response.CustomerExternalId;
                             Functions.SaveCustGUIDInfo(Convert.ToInt32(ViewState["VisitID"]), response.CustomerExternalId.ToString());
                             OrdersReferenceID = response.OrderId;     //order reference id  
                         }
@@ -305,14 +296,11 @@ public class BillingInfo3 : System.Web.UI.Page
 
 
                     //insert detail
-                    DataTable dtCount = new DataTable();
-                    dtCount = Functions.InsertOrderUsingSaleProcessDetailWithPromo(Convert.ToInt32(ViewState["VisitID"]), Int32.Parse(saleprocessdetailid.Value), hPromoCode.Value, ProductNames, OrdersReferenceID);
+                    DataTable dtCount = Functions.InsertOrderUsingSaleProcessDetailWithPromo(Convert.ToInt32(ViewState["VisitID"]), Int32.Parse(saleprocessdetailid.Value), hPromoCode.Value, ProductNames, OrdersReferenceID);
                     if (dtCount.Rows.Count > 0)
                     {
                         Encryption64 deCode = new Encryption64();
-                        string theValue = null;
-                        theValue = dtCount.Rows[0]["OrderID"].ToString();
-                        redirectURL = redirectURL + "&oid=" + System.Web.HttpUtility.UrlEncode(deCode.Encrypt(theValue, "ENCRYPTION_KEY_PLACEHOLDER"));
+                        redirectURL = redirectURL + "&oid=" + System.Web.HttpUtility.UrlEncode(deCode.Encrypt(dtCount.Rows[0]["OrderID"].ToString(), "ENCRYPTION_KEY_PLACEHOLDER"));
                     }
                     else
                     {
@@ -324,10 +312,9 @@ public class BillingInfo3 : System.Web.UI.Page
                     int spdid = int.Parse(optionalSaleProcessDetailId);
                     if ((optionalSaleProcessDetailId != "0") && iError.Length == 0)
                     {
-                        string orderId = dtCount.Rows[0]["OrderID"].ToString();
-                        Int32 orderid = Int32.Parse(orderId);
+                        Int32 orderId = Int32.Parse(dtCount.Rows[0]["OrderID"].ToString());
 
-                        long nRows = Functions.InsertNewInvoiceDetail(orderid, spdid, "with free TropiCleanse trial", OrdersReferenceID);
+                        long nRows = Functions.InsertNewInvoiceDetail(orderId, spdid, "with free TropiCleanse trial", OrdersReferenceID);
                         if (nRows <= 0)
                         {
                             errormsg.Text = "An error occurred while trying to process your order. Please try again.";
