@@ -9,11 +9,6 @@ namespace Microsoft.VisualBasic
             return str.Length > length ? str.Substring(0, length) : str;
         }
 
-        public static string Right(string str, int length)
-        {
-            return str.Length > length ? str.Substring(str.Length - length) : str;
-        }
-
         public static int Len(string expression)
         {
             return expression == null ? 0 : expression.Length;
