@@ -163,11 +163,11 @@ public class BillingInfo3 : System.Web.UI.Page
                     CCType = "VC";
                 }
             }
-            DataTable dtVIsitor = new DataTable();
+            DataTable dtVisitor = new DataTable();
             if (iError.Length == 0)
             {
-                dtVIsitor = Functions.GetContactByVisit(Convert.ToInt32(ViewState["VisitID"]));
-                if (dtVIsitor.Rows.Count == 0)
+                dtVisitor = Functions.GetContactByVisit(Convert.ToInt32(ViewState["VisitID"]));
+                if (dtVisitor.Rows.Count == 0)
                 {
                     iError = Functions.GetErrorMsg("ValidationSessionTimeOut");
                 }
@@ -176,7 +176,7 @@ public class BillingInfo3 : System.Web.UI.Page
             //  DUP PURCHASE CHECK
             if (!Functions.IsTestMode(Request) && iError.Length == 0)
             {
-                if (!Functions.CheckDuplicatePurchase(dtVIsitor.Rows[0]["Email"].ToString(), CCNumber.Text))
+                if (!Functions.CheckDuplicatePurchase(dtVisitor.Rows[0]["Email"].ToString(), CCNumber.Text))
                 {
                     iError = Functions.GetErrorMsg("ValidationDuplicate");
                 }
@@ -224,11 +224,11 @@ public class BillingInfo3 : System.Web.UI.Page
                     {                      
                         OrderResponse response = OMS.WCFExtensions.CreateNewOrder(Convert.ToInt32(ViewState["VisitID"]), dtVInfo.Rows[0]["PID"].ToString(),
                                                                     dtVInfo.Rows[0]["IPAddress"].ToString(),
-                                                                    dtVIsitor.Rows[0]["BillingAddress1"].ToString(), dtVIsitor.Rows[0]["Phone"].ToString(), dtVIsitor.Rows[0]["City"].ToString(), dtVIsitor.Rows[0]["Email"].ToString(),
-                                                                    dtVIsitor.Rows[0]["Fname"].ToString(),
-                                                                    dtVIsitor.Rows[0]["Lname"].ToString(), dtVIsitor.Rows[0]["County"].ToString(),
-                                                                    dtVIsitor.Rows[0]["Zip"].ToString(), dtVIsitor.Rows[0]["BillingAddress1"].ToString(), dtVIsitor.Rows[0]["Phone"].ToString(), dtVIsitor.Rows[0]["City"].ToString(), dtVIsitor.Rows[0]["Email"].ToString()
-                                                                    , dtVIsitor.Rows[0]["Fname"].ToString(), dtVIsitor.Rows[0]["Lname"].ToString(), dtVIsitor.Rows[0]["County"].ToString(), dtVIsitor.Rows[0]["Zip"].ToString()
+                                                                    dtVisitor.Rows[0]["BillingAddress1"].ToString(), dtVisitor.Rows[0]["Phone"].ToString(), dtVisitor.Rows[0]["City"].ToString(), dtVisitor.Rows[0]["Email"].ToString(),
+                                                                    dtVisitor.Rows[0]["Fname"].ToString(),
+                                                                    dtVisitor.Rows[0]["Lname"].ToString(), dtVisitor.Rows[0]["County"].ToString(),
+                                                                    dtVisitor.Rows[0]["Zip"].ToString(), dtVisitor.Rows[0]["BillingAddress1"].ToString(), dtVisitor.Rows[0]["Phone"].ToString(), dtVisitor.Rows[0]["City"].ToString(), dtVisitor.Rows[0]["Email"].ToString()
+                                                                    , dtVisitor.Rows[0]["Fname"].ToString(), dtVisitor.Rows[0]["Lname"].ToString(), dtVisitor.Rows[0]["County"].ToString(), dtVisitor.Rows[0]["Zip"].ToString()
                                                                     , CCNumber.Text, CVV2.Text, NameOnCard.Text, int.Parse(ExpirationMonth.SelectedValue), int.Parse(ExpirationYear.SelectedValue), normalSpId, 1);
 
                         if (response.Status != OrderRequestStatusEnum.Approved)
@@ -299,8 +299,8 @@ public class BillingInfo3 : System.Web.UI.Page
                     DataTable dtCount = Functions.InsertOrderUsingSaleProcessDetailWithPromo(Convert.ToInt32(ViewState["VisitID"]), Int32.Parse(saleprocessdetailid.Value), hPromoCode.Value, ProductNames, OrdersReferenceID);
                     if (dtCount.Rows.Count > 0)
                     {
-                        Encryption64 deCode = new Encryption64();
-                        redirectURL = redirectURL + "&oid=" + System.Web.HttpUtility.UrlEncode(deCode.Encrypt(dtCount.Rows[0]["OrderID"].ToString(), "ENCRYPTION_KEY_PLACEHOLDER"));
+                        Encryption64 enCode = new Encryption64();
+                        redirectURL = redirectURL + "&oid=" + System.Web.HttpUtility.UrlEncode(enCode.Encrypt(dtCount.Rows[0]["OrderID"].ToString(), "ENCRYPTION_KEY_PLACEHOLDER"));
                     }
                     else
                     {
@@ -325,8 +325,8 @@ public class BillingInfo3 : System.Web.UI.Page
 
                     if (iError.Length == 0)
                     {
-                        Encryption64 deCode2 = new Encryption64();
-                        redirectURL = redirectURL + "&eoid=" + System.Web.HttpUtility.UrlEncode(deCode2.Encrypt(OrdersReferenceID, "ENCRYPTION_KEY_PLACEHOLDER"));
+                        Encryption64 enCode = new Encryption64();
+                        redirectURL = redirectURL + "&eoid=" + System.Web.HttpUtility.UrlEncode(enCode.Encrypt(OrdersReferenceID, "ENCRYPTION_KEY_PLACEHOLDER"));
                     }
 
                     if (iError.Length > 0)
